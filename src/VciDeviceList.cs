@@ -1,5 +1,9 @@
 namespace Belrilor.Vci3
 {
+    using System.Collections;
+    using System.Runtime.InteropServices;
+    using System.Threading;
+
     /// <summary>
     /// Snapshot of currently available devices.
     /// </summary>
@@ -10,6 +14,53 @@ namespace Belrilor.Vci3
         /// </summary>
         unsafe global::IVciDeviceManager* m_pDevMan;
         unsafe IVciEnumDevice*    m_pEnuDev;
+
+        internal unsafe VciDeviceList(global::IVciDeviceManager* pDevMan)
+        {
+            m_pDevMan = pDevMan;
+            m_pDevMan->AddRef();
+            Marshal.ThrowExceptionForHR(m_pDevMan->EnumDevices(out m_pEnuDev));
+        }
+
+        /// <summary>
+        /// Returns an enumerator over the devices, each a new <see cref="IVciDevice"/>.
+        /// </summary>
+        public unsafe IEnumerator GetEnumerator()
+        {
+            IVciEnumDevice* pEnuDev;
+            Marshal.ThrowExceptionForHR(m_pDevMan->EnumDevices(out pEnuDev));
+            return (new VciDeviceEnumerator(pEnuDev));
+        }
+
+        /// <summary>
+        /// Assigns an event that is set when a device is plugged or unplugged.
+        /// </summary>
+        public unsafe void AssignEvent(ManualResetEvent changeEvent)
+        {
+            Marshal.ThrowExceptionForHR(m_pEnuDev->AssignEvent(changeEvent.SafeWaitHandle.DangerousGetHandle()));
+        }
+
+        /// <summary>
+        /// Assigns an event that is set when a device is plugged or unplugged.
+        /// </summary>
+        public unsafe void AssignEvent(AutoResetEvent changeEvent)
+        {
+            Marshal.ThrowExceptionForHR(m_pEnuDev->AssignEvent(changeEvent.SafeWaitHandle.DangerousGetHandle()));
+        }
+
+        private unsafe void Cleanup()
+        {
+            if (null != m_pEnuDev)
+            {
+                m_pEnuDev->Release();
+                m_pEnuDev = null;
+            }
+            if (null != m_pDevMan)
+            {
+                m_pDevMan->Release();
+                m_pDevMan = null;
+            }
+        }
 
         // IDisposable members
         protected virtual void Dispose(bool fDisposing)

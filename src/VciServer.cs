@@ -50,5 +50,14 @@ namespace Belrilor.Vci3
             return (new VciDeviceManager());
         }
 
+        /// <summary>
+        /// Initializes the native server.
+        /// </summary>
+        private void Initialize()
+        {
+            System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(VciServerNative.Initialize());
+            m_fInitialized = true;
+        }
+
     }
 }

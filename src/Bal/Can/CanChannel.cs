@@ -1,6 +1,7 @@
 namespace Belrilor.Vci3.Bal.Can
 {
     using System;
+    using System.Runtime.InteropServices;
 
     /// <summary>
     /// This interface represents a CAN frame transmit and receive procedure
@@ -39,6 +40,75 @@ namespace Belrilor.Vci3.Bal.Can
             return;
         }
 
+        /// <summary>
+        /// Creates the channel on the socket and its FIFOs; an exclusive channel shuts out others.
+        /// </summary>
+        public unsafe void Initialize(ushort receiveFifoSize, ushort transmitFifoSize, bool exclusive)
+        {
+            Cleanup();
+            Marshal.ThrowExceptionForHR(NativeSocket->CreateChannel(exclusive, out m_pCanChn));
+            m_fExOpen = exclusive;
+            Marshal.ThrowExceptionForHR(m_pCanChn->Initialize(receiveFifoSize, transmitFifoSize));
+        }
+
+        /// <summary>
+        /// Activates the channel: it receives and sends from now on.
+        /// </summary>
+        public unsafe void Activate()
+        {
+            Marshal.ThrowExceptionForHR(m_pCanChn->Activate());
+        }
+
+        /// <summary>
+        /// Deactivates the channel.
+        /// </summary>
+        public unsafe void Deactivate()
+        {
+            Marshal.ThrowExceptionForHR(m_pCanChn->Deactivate());
+        }
+
+        /// <summary>
+        /// Gets the current status of the channel.
+        /// </summary>
+        public unsafe CanChannelStatus ChannelStatus
+        {
+            get
+            {
+                mngtCANCHANSTATUS sChanStatus;
+                Marshal.ThrowExceptionForHR(m_pCanChn->GetStatus(&sChanStatus));
+                return (new CanChannelStatus(sChanStatus));
+            }
+        }
+
+        /// <summary>
+        /// Gets a reader of the receive FIFO.
+        /// </summary>
+        public unsafe ICanMessageReader GetMessageReader()
+        {
+            IFifoReader* pRxFifo;
+            Marshal.ThrowExceptionForHR(m_pCanChn->GetReader(out pRxFifo));
+            return (new CanMessageReader(pRxFifo));
+        }
+
+        /// <summary>
+        /// Gets a writer of the transmit FIFO.
+        /// </summary>
+        public unsafe ICanMessageWriter GetMessageWriter()
+        {
+            IFifoWriter* pTxFifo;
+            Marshal.ThrowExceptionForHR(m_pCanChn->GetWriter(out pTxFifo));
+            return (new CanMessageWriter(pTxFifo));
+        }
+
+        private unsafe void Cleanup()
+        {
+            if (null != m_pCanChn)
+            {
+                m_pCanChn->Release();
+                m_pCanChn = null;
+            }
+            m_fExOpen = false;
+        }
 
         // IDisposable Members
 

@@ -26,7 +26,7 @@ namespace Belrilor.Vci3.Bal.Can
     }
 
     /// <summary>
-    /// This is 16 bytes: time, id, 4-byte info, then eight data bytes. Reordering fields breaks the
+    /// This is 20 bytes: time, id, 4-byte info, then eight data bytes. Reordering fields breaks the
     /// native exchange.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]

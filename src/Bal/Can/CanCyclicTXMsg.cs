@@ -111,6 +111,69 @@ namespace Belrilor.Vci3.Bal.Can
             }
         }
 
+        /// <summary>
+        /// Gets or sets the data byte at index 0 to 7.
+        /// </summary>
+        public Byte this[int index]
+        {
+            set
+            {
+                if (null == m_pCanShd)
+                {
+                    CanMessage.DataAt(ref m_sCtxMsg.bData1, index) = value;
+                }
+                return;
+            }
+            get
+            {
+                return CanMessage.DataAt(ref m_sCtxMsg.bData1, index);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the number of data bytes, 0 to 8.
+        /// </summary>
+        public Byte DataLength
+        {
+            set
+            {
+                if (null == m_pCanShd)
+                {
+                    if (8 >= value)
+                    {
+                        m_sCtxMsg.uMsgInfo.bFlags = (byte)((m_sCtxMsg.uMsgInfo.bFlags & 0xF0) | value);
+                    }
+                    else
+                    {
+                        throw (new ArgumentOutOfRangeException("length"));
+                    }
+                }
+                return;
+            }
+            get
+            {
+                return (byte)(m_sCtxMsg.uMsgInfo.bFlags & 0x0F);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the identifier has the extended 29-bit format.
+        /// </summary>
+        public Boolean ExtendedFrameFormat
+        {
+            set
+            {
+                if (null == m_pCanShd)
+                {
+                    m_sCtxMsg.uMsgInfo.bFlags = (byte)(value ? (m_sCtxMsg.uMsgInfo.bFlags | 0x80) : (m_sCtxMsg.uMsgInfo.bFlags & 0x7F));
+                }
+                return;
+            }
+            get
+            {
+                return (0 != (m_sCtxMsg.uMsgInfo.bFlags & 0x80));
+            }
+        }
 
         // Internal helper functions
 
@@ -118,6 +181,17 @@ namespace Belrilor.Vci3.Bal.Can
         {
             // Called from outside this class to report the transmission status.
             m_eStatus = status;
+        }
+
+        /// <summary>
+        /// Puts the message into its detached initial state: no scheduler, all fields zero.
+        /// </summary>
+        private void Cleanup()
+        {
+            m_pCanShd = null;
+            m_sCtxMsg = new mngtCANCYCLICTXMSG();
+            m_wHandle = 0;
+            m_eStatus = CanCyclicTXStatus.Empty;
         }
 
         // Interface functions

@@ -1,6 +1,8 @@
 namespace Belrilor.Vci3.Bal.Can
 {
     using System;
+    using System.Runtime.CompilerServices;
+    using System.Text;
 
     /// <summary>
     /// Represents a CAN message.
@@ -41,6 +43,76 @@ namespace Belrilor.Vci3.Bal.Can
         }
 
         /// <summary>
+        /// Gets or sets the data byte at index 0 to 7.
+        /// </summary>
+        public Byte this[int index]
+        {
+            get { return (DataAt(ref m_CanMsg.bData1, index)); }
+
+            set { DataAt(ref m_CanMsg.bData1, index) = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the number of data bytes, 0 to 8.
+        /// </summary>
+        public Byte DataLength
+        {
+            set
+            {
+                if (8 >= value)
+                {
+                    this.m_CanMsg.uMsgInfo.bFlags = (byte)((this.m_CanMsg.uMsgInfo.bFlags & 0xF0) | value);
+                }
+                else
+                {
+                    throw (new ArgumentOutOfRangeException("length"));
+                }
+            }
+
+            get { return ((byte)(this.m_CanMsg.uMsgInfo.bFlags & 0x0F)); }
+        }
+
+        /// <summary>
+        /// Gets or sets the frame type.
+        /// </summary>
+        public CanMsgFrameType FrameType
+        {
+            get { return ((CanMsgFrameType)this.m_CanMsg.uMsgInfo.bType); }
+
+            set { this.m_CanMsg.uMsgInfo.bType = (byte)value; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the identifier has the extended 29-bit format.
+        /// </summary>
+        public Boolean ExtendedFrameFormat
+        {
+            get { return (0 != (this.m_CanMsg.uMsgInfo.bFlags & 0x80)); }
+
+            set { this.m_CanMsg.uMsgInfo.bFlags = (byte)(value ? (this.m_CanMsg.uMsgInfo.bFlags | 0x80) : (this.m_CanMsg.uMsgInfo.bFlags & 0x7F)); }
+        }
+
+        /// <summary>
+        /// Gets the filter that accepted a received message.
+        /// </summary>
+        public CanMsgAccReason AcceptReason
+        {
+            get { return ((CanMsgAccReason)this.m_CanMsg.uMsgInfo.bAccept); }
+        }
+
+        /// <summary>
+        /// Gives the data byte at index 0 to 7 of the eight that follow bData1.
+        /// </summary>
+        internal static ref byte DataAt(ref byte bData1, int index)
+        {
+            if ((0 > index) || (7 < index))
+            {
+                throw (new ArgumentOutOfRangeException("index"));
+            }
+            return ref Unsafe.Add(ref bData1, index);
+        }
+
+        /// <summary>
         /// Gets an empty message, each member is set to zero.
         /// </summary>
         public static CanMessage Empty
@@ -50,6 +122,18 @@ namespace Belrilor.Vci3.Bal.Can
         }
 
         // Special Operators
+
+        /// <summary>
+        /// Determines whether two specified instances of <see cref="CanMessage"/> are equal.
+        /// </summary>
+        /// <param name="value1">The first <see cref="CanMessage"/> instance to compare.</param>
+        /// <param name="value2">The second <see cref="CanMessage"/> instance to compare.</param>
+        /// <returns>true if <paramref name="value1"/> and <paramref name="value2"/> are equal; otherwise, false.</returns>
+        public static unsafe bool operator ==(CanMessage value1, CanMessage value2)
+        {
+            // Every byte counts: time, identifier, info and data.
+            return (new ReadOnlySpan<byte>(&value1.m_CanMsg, sizeof(mngtCANMSG)).SequenceEqual(new ReadOnlySpan<byte>(&value2.m_CanMsg, sizeof(mngtCANMSG))));
+        }
 
         /// <summary>
         /// Determines whether two specified instances of <see cref="CanMessage"/> are not equal.
@@ -84,6 +168,59 @@ namespace Belrilor.Vci3.Bal.Can
             // Only the identifier feeds the hash, so messages with the same identifier share a
             // hash code.
             return ((int)this.m_CanMsg.dwMsgId);
+        }
+
+        /// <summary>
+        /// Returns a <see cref="System.String"/> that represents the current <see cref="CanMessage"/>.
+        /// </summary>
+        /// <returns>A <see cref="System.String"/> that represents the current <see cref="CanMessage"/>.</returns>
+        public override string ToString()
+        {
+            // data:    <id> <data>[]
+            // status:  <info> | <error> | <status> | <wakeup> | <overrun> | <reset>
+
+            String strMsg = null;
+
+            // A type with no case leaves strMsg null, so null is returned.
+            switch (FrameType)
+            {
+            case (CanMsgFrameType.Data):
+                {
+                    StringBuilder builder = new StringBuilder();
+                    // A standard id shows three hex digits, an extended one eight.
+                    builder.AppendFormat(ExtendedFrameFormat ? "{0} : Data [{1:X8}]" : "{0} : Data [{1:X3}]", m_CanMsg.dwTime, m_CanMsg.dwMsgId);
+                    for (int i = 0; i < DataLength; i++)
+                    {
+                        builder.AppendFormat(" {0:X2}", this[i]);
+                    }
+                    strMsg = builder.ToString();
+                } break;
+            case (CanMsgFrameType.Info):
+                {
+                    strMsg = string.Format("{0} : Info {1}", m_CanMsg.dwTime, (CanMsgInfoValue)this[0]);
+                } break;
+            case (CanMsgFrameType.Error):
+                {
+                    strMsg = string.Format("{0} : Error {1}", m_CanMsg.dwTime, (CanMsgError)this[0]);
+                } break;
+            case (CanMsgFrameType.Status):
+                {
+                    strMsg = string.Format("{0} : Status {1}", m_CanMsg.dwTime, (CanCtrlStatus)(uint)this[0]);
+                } break;
+            case (CanMsgFrameType.Wakeup):
+                {
+                    strMsg = string.Format("{0} : Wakeup", m_CanMsg.dwTime);
+                } break;
+            case (CanMsgFrameType.TimeOverrun):
+                {
+                    strMsg = string.Format("{0} : TimeOverrun : Count={1}", m_CanMsg.dwTime, DataLength);
+                } break;
+            case (CanMsgFrameType.TimeReset):
+                {
+                    strMsg = string.Format("{0} : TimeReset", m_CanMsg.dwTime);
+                } break;
+            }
+            return (strMsg);
         }
     }
 }

@@ -77,6 +77,16 @@ namespace Belrilor.Vci3.Bal.Lin
         }
 
         /// <summary>
+        /// Gets or sets the data byte at index 0 to 7.
+        /// </summary>
+        public Byte this[int index]
+        {
+            get { return (Can.CanMessage.DataAt(ref m_LinMsg.bData1, index)); }
+
+            set { Can.CanMessage.DataAt(ref m_LinMsg.bData1, index) = value; }
+        }
+
+        /// <summary>
         /// Gets an empty message, each member is set to zero.
         /// </summary>
         public static LinMessage Empty
@@ -85,6 +95,18 @@ namespace Belrilor.Vci3.Bal.Lin
         }
 
         // Special Operators
+
+        /// <summary>
+        /// Determines whether two specified instances of <see cref="LinMessage"/> are equal.
+        /// </summary>
+        /// <param name="value1">The first <see cref="LinMessage"/> instance to compare.</param>
+        /// <param name="value2">The second <see cref="LinMessage"/> instance to compare.</param>
+        /// <returns>true if <paramref name="value1"/> and <paramref name="value2"/> are equal; otherwise, false.</returns>
+        public static unsafe bool operator ==(LinMessage value1, LinMessage value2)
+        {
+            // Every byte counts: time, info and data.
+            return (new ReadOnlySpan<byte>(&value1.m_LinMsg, sizeof(mngtLINMSG)).SequenceEqual(new ReadOnlySpan<byte>(&value2.m_LinMsg, sizeof(mngtLINMSG))));
+        }
 
         /// <summary>
         /// Determines whether two specified instances of <see cref="LinMessage"/> are not equal.
@@ -185,7 +207,7 @@ namespace Belrilor.Vci3.Bal.Lin
                     uint dwTime = m_LinMsg.dwTime;
                     strMsg = string.Format("{0} : Sleep", dwTime);
                 } break;
-            case (LinMessageType.Overrun):
+            case (LinMessageType.TimeOverrun):
                 {
                     // For overrun messages the length field holds the count, and the data bytes
                     // are not read.

@@ -48,6 +48,66 @@ namespace Belrilor.Vci3.Bal.Lin
         }
 
         /// <summary>
+        /// Creates the monitor on the socket and its FIFO; an exclusive monitor shuts out others.
+        /// </summary>
+        public unsafe void Initialize(ushort receiveFifoSize, bool exclusive)
+        {
+            Cleanup();
+            Marshal.ThrowExceptionForHR(NativeSocket->CreateMonitor(exclusive, out m_pLinMon));
+            m_fExOpen = exclusive;
+            Marshal.ThrowExceptionForHR(m_pLinMon->Initialize(receiveFifoSize));
+        }
+
+        /// <summary>
+        /// Activates the monitor: it receives from now on.
+        /// </summary>
+        public unsafe void Activate()
+        {
+            Marshal.ThrowExceptionForHR(m_pLinMon->Activate());
+        }
+
+        /// <summary>
+        /// Deactivates the monitor.
+        /// </summary>
+        public unsafe void Deactivate()
+        {
+            Marshal.ThrowExceptionForHR(m_pLinMon->Deactivate());
+        }
+
+        /// <summary>
+        /// Gets the current status of the monitor.
+        /// </summary>
+        public unsafe LinMonitorStatus MonitorStatus
+        {
+            get
+            {
+                mngtLINMONITORSTATUS sMonStatus;
+                Marshal.ThrowExceptionForHR(m_pLinMon->GetStatus(&sMonStatus));
+                return (new LinMonitorStatus(sMonStatus));
+            }
+        }
+
+        /// <summary>
+        /// Gets a reader of the receive FIFO.
+        /// </summary>
+        public unsafe ILinMessageReader GetMessageReader()
+        {
+            global::IFifoReader* pRxFifo;
+            Marshal.ThrowExceptionForHR(m_pLinMon->GetReader(out pRxFifo));
+            return (new LinMessageReader(pRxFifo));
+        }
+
+        private unsafe void Cleanup()
+        {
+            if (null != m_pLinMon)
+            {
+                m_pLinMon->Release();
+                m_pLinMon = null;
+            }
+            m_fExOpen = false;
+        }
+
+        /// <summary>
         /// Same order as the other sockets: Cleanup first, then base.Dispose(true) in a finally, so
         /// the base is released even if Cleanup throws.
         /// </summary>

@@ -180,11 +180,6 @@ internal sealed unsafe class SimFifo
         return (fResult);
     }
 
-    internal void Clear()
-    {
-        m_aEntries.Clear();
-    }
-
     void Signal()
     {
         if (((null != m_fnSend) ? Free : Fill) >= m_wThreshold)

@@ -132,8 +132,8 @@ namespace Belrilor.Vci3.Tests
         [Fact]
         public void ReaderEventIsSetAtItsThreshold()
         {
-            using (Bus bus = new Bus())
             using (AutoResetEvent fifoEvent = new AutoResetEvent(false))
+            using (Bus bus = new Bus())
             {
                 bus.StartCan(1, 0, Bus.Can125K);
                 bus.StartCan(2, 0, Bus.Can125K);

@@ -55,10 +55,10 @@ namespace Belrilor.Vci3.Tests
         [Fact]
         public void UnpluggingAndPluggingSetsTheListsEvents()
         {
-            using (IVciDeviceList devices = VciServer.GetDeviceManager().GetDeviceList())
-            using (IVciDriverList drivers = VciServer.GetDriverManager().GetDriverList())
             using (AutoResetEvent deviceEvent = new AutoResetEvent(false))
             using (ManualResetEvent driverEvent = new ManualResetEvent(false))
+            using (IVciDeviceList devices = VciServer.GetDeviceManager().GetDeviceList())
+            using (IVciDriverList drivers = VciServer.GetDriverManager().GetDriverList())
             {
                 devices.AssignEvent(deviceEvent);
                 drivers.AssignEvent(driverEvent);

@@ -85,8 +85,12 @@ namespace Belrilor.Vci3.Bal
         /// <returns>true if <paramref name="value1"/> and <paramref name="value2"/> are equal; otherwise, false.</returns>
         public static bool operator ==(BalResource value1, BalResource value2)
         {
-            // Only port number and bus type are compared; the bus type index is ignored. Both
-            // operands are dereferenced, so neither may be null.
+            // Only port number and bus type are compared; the bus type index is ignored. Null
+            // equals only null.
+            if (((object)value1 == null) || ((object)value2 == null))
+            {
+                return ((object)value1 == (object)value2);
+            }
             return ((value1.m_bPortNo == value2.m_bPortNo) && (value1.m_BusType == value2.m_BusType));
         }
 
@@ -98,7 +102,7 @@ namespace Belrilor.Vci3.Bal
         /// <returns>true if <paramref name="value1"/> and <paramref name="value2"/> are not equal; otherwise, false.</returns>
         public static bool operator !=(BalResource value1, BalResource value2)
         {
-            return ((value1.m_bPortNo != value2.m_bPortNo) || (value1.m_BusType != value2.m_BusType));
+            return (!(value1 == value2));
         }
 
         /// <summary>

@@ -14,7 +14,6 @@ namespace Belrilor.Vci3
 
         private VciServer()
         {
-            g_pServer = g_pServer;
         }
 
         /// <summary>

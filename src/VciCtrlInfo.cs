@@ -49,7 +49,7 @@ namespace Belrilor.Vci3
             {
                 // The high byte holds the bus type, e.g. code 0x0105 gives bus type byte 1 and
                 // controller type byte 5.
-                byte bBusType = (byte)((uint)wBusCtrlType >> 8);
+                byte bBusType = (byte)(wBusCtrlType >> 8);
 
                 for (int i = 0; (i < rgTypes.Length); i++)
                 {
@@ -66,7 +66,7 @@ namespace Belrilor.Vci3
             // controller type.
             rgTypes = null;
 
-            if (m_BusType == (VciBusType.Can))
+            if (m_BusType == VciBusType.Can)
             {
                 rgTypes = Enum.GetValues(typeof(CanCtrlType));
             }
@@ -88,9 +88,6 @@ namespace Belrilor.Vci3
                     }
                 }
             }
-            rgTypes = null;
-
-            return;
         }
 
         // Special Operators

@@ -120,7 +120,7 @@ namespace Belrilor.Vci3
         public override string ToString()
         {
             // The object id is printed as 16 hex digits, e.g. id 0x1A gives "[000000000000001A]".
-            return string.Format("[{0:X16}] {1} - {2}", (ulong)((IVciDevice)this).VciObjectId, ((IVciDevice)this).Manufacturer, ((IVciDevice)this).Description);
+            return string.Format("[{0:X16}] {1} - {2}", (ulong)VciObjectId, Manufacturer, Description);
         }
 
         // IDisposable Members

@@ -134,8 +134,7 @@ namespace Belrilor.Vci3.Bal
         /// <returns>A <see cref="System.String"/> that represents the current <see cref="BalResource"/>.</returns>
         public override string ToString()
         {
-            // Goes through the interface so that a BusName override in a derived class is used.
-            return (((IBalResource)this).BusName);
+            return (BusName);
         }
 
         // IDisposable Overrides

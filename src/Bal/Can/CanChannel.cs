@@ -36,8 +36,6 @@ namespace Belrilor.Vci3.Bal.Can
                     base.Dispose(true);
                 }
             }
-
-            return;
         }
 
         /// <summary>

@@ -37,7 +37,6 @@ namespace Belrilor.Vci3.Bal.Can
                 {
                     m_sCtxMsg.wCycleTime = value;
                 }
-                return;
             }
             get
             {
@@ -56,7 +55,6 @@ namespace Belrilor.Vci3.Bal.Can
                 {
                     m_sCtxMsg.bIncrMode = (byte)value;
                 }
-                return;
             }
             get
             {
@@ -84,7 +82,6 @@ namespace Belrilor.Vci3.Bal.Can
                         throw (new ArgumentOutOfRangeException("index"));
                     }
                 }
-                return;
             }
             get
             {
@@ -103,7 +100,6 @@ namespace Belrilor.Vci3.Bal.Can
                 {
                     m_sCtxMsg.dwMsgId = value;
                 }
-                return;
             }
             get
             {
@@ -122,7 +118,6 @@ namespace Belrilor.Vci3.Bal.Can
                 {
                     CanMessage.DataAt(ref m_sCtxMsg.bData1, index) = value;
                 }
-                return;
             }
             get
             {
@@ -148,7 +143,6 @@ namespace Belrilor.Vci3.Bal.Can
                         throw (new ArgumentOutOfRangeException("length"));
                     }
                 }
-                return;
             }
             get
             {
@@ -167,7 +161,6 @@ namespace Belrilor.Vci3.Bal.Can
                 {
                     m_sCtxMsg.uMsgInfo.bFlags = (byte)(value ? (m_sCtxMsg.uMsgInfo.bFlags | 0x80) : (m_sCtxMsg.uMsgInfo.bFlags & 0x7F));
                 }
-                return;
             }
             get
             {
@@ -248,7 +241,7 @@ namespace Belrilor.Vci3.Bal.Can
             // scheduler was attached.
             ICanScheduler sched = m_pCanShd;
 
-            if ((null != sched))
+            if (null != sched)
             {
                 sched.RemMessage(this);
             }

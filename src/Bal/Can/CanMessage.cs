@@ -205,7 +205,7 @@ namespace Belrilor.Vci3.Bal.Can
                 } break;
             case (CanMsgFrameType.Status):
                 {
-                    strMsg = string.Format("{0} : Status {1}", m_CanMsg.dwTime, (CanCtrlStatus)(uint)this[0]);
+                    strMsg = string.Format("{0} : Status {1}", m_CanMsg.dwTime, (CanCtrlStatus)this[0]);
                 } break;
             case (CanMsgFrameType.Wakeup):
                 {

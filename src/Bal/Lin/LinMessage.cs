@@ -51,7 +51,7 @@ namespace Belrilor.Vci3.Bal.Lin
             // through as they are.
             get { return ((LinMessageType)this.m_LinMsg.uMsgInfo.bType); }
 
-            set { this.m_LinMsg.uMsgInfo.bType = ((byte)value); }
+            set { this.m_LinMsg.uMsgInfo.bType = (byte)value; }
         }
 
         /// <summary>
@@ -180,40 +180,32 @@ namespace Belrilor.Vci3.Bal.Lin
                 } break;
             case (LinMessageType.Info):
                 {
-                    uint dwTime = m_LinMsg.dwTime;
                     // For info messages the first data byte carries the code, not the PID.
-                    strMsg = string.Format("{0} : Info {1}", dwTime, (LinMsgInfoValue)this[0]);
+                    strMsg = string.Format("{0} : Info {1}", m_LinMsg.dwTime, (LinMsgInfoValue)this[0]);
                 } break;
             case (LinMessageType.Error):
                 {
-                    uint dwTime = m_LinMsg.dwTime;
-                    strMsg = string.Format("{0} : Error {1}", dwTime, (LinMsgError)this[0]);
+                    strMsg = string.Format("{0} : Error {1}", m_LinMsg.dwTime, (LinMsgError)this[0]);
                 } break;
             case (LinMessageType.Status):
                 {
-                    uint dwTime = m_LinMsg.dwTime;
-                    // The byte is widened through uint before the cast to LinCtrlStatus.
-                    strMsg = string.Format("{0} : Status {1}", dwTime, (LinCtrlStatus)(uint)this[0]);
+                    strMsg = string.Format("{0} : Status {1}", m_LinMsg.dwTime, (LinCtrlStatus)this[0]);
                 } break;
             case (LinMessageType.Wakeup):
                 {
-                    uint dwTime = m_LinMsg.dwTime;
                     // Wakeup and sleep messages carry only the time stamp; data and length are not
                     // shown.
-                    strMsg = string.Format("{0} : Wakeup", dwTime);
+                    strMsg = string.Format("{0} : Wakeup", m_LinMsg.dwTime);
                 } break;
             case (LinMessageType.Sleep):
                 {
-                    uint dwTime = m_LinMsg.dwTime;
-                    strMsg = string.Format("{0} : Sleep", dwTime);
+                    strMsg = string.Format("{0} : Sleep", m_LinMsg.dwTime);
                 } break;
             case (LinMessageType.TimeOverrun):
                 {
                     // For overrun messages the length field holds the count, and the data bytes
                     // are not read.
-                    byte count = m_LinMsg.uMsgInfo.bDlen;
-                    uint dwTime = m_LinMsg.dwTime;
-                    strMsg = string.Format("{0} : TimeOverrun : Count={1}", dwTime, count);
+                    strMsg = string.Format("{0} : TimeOverrun : Count={1}", m_LinMsg.dwTime, m_LinMsg.uMsgInfo.bDlen);
                 } break;
             }
             return (strMsg);

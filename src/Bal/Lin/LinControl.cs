@@ -83,9 +83,9 @@ namespace Belrilor.Vci3.Bal.Lin
             Cleanup();
         }
 
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool t)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool fDisposing)
         {
-            if (t)
+            if (fDisposing)
             {
                 try
                 {

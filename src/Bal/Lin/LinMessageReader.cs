@@ -97,11 +97,11 @@ namespace Belrilor.Vci3.Bal.Lin
         }
 
         /// <summary>
-        /// Cleanup runs only for an explicit Dispose; a call with t false does nothing here.
+        /// Cleanup runs only for an explicit Dispose; a call with fDisposing false does nothing here.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool t)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool fDisposing)
         {
-            if (t)
+            if (fDisposing)
             {
                 __dtor__LinMessageReader();
             }

@@ -111,9 +111,9 @@ namespace Belrilor.Vci3.Bal.Lin
         /// Same order as the other sockets: Cleanup first, then base.Dispose(true) in a finally, so
         /// the base is released even if Cleanup throws.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool t)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool fDisposing)
         {
-            if (t)
+            if (fDisposing)
             {
                 try
                 {

@@ -2,7 +2,6 @@
 // driver managers and enumerators, the simulated devices and their bus access layer (BAL).
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 internal unsafe struct _VCIDEVICEINFO
 {

@@ -1,6 +1,5 @@
 namespace Belrilor.Vci3.Bal.Can
 {
-    using System;
     using System.Runtime.InteropServices;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Belrilor.Vci3.Bal.Can;
 
 namespace Belrilor.Vci3.Bal.Lin
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Belrilor.Vci3.Bal.Can;
 
 namespace Belrilor.Vci3.Bal.Lin
 {

@@ -1,6 +1,4 @@
-using System;
 using System.Runtime.InteropServices;
-using Belrilor.Vci3.Bal.Can;
 
 namespace Belrilor.Vci3.Bal.Lin
 {

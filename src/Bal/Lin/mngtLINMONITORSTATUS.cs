@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using System.Runtime.CompilerServices;
 
 namespace Belrilor.Vci3.Bal.Lin
 {

@@ -10,7 +10,7 @@ namespace Belrilor.Vci3
         /// callers from making others.
         /// </summary>
         private static VciServer g_pServer = new VciServer();
-        private static bool m_fInitialized = false;
+        private static bool g_fInitialized = false;
 
         private VciServer()
         {
@@ -23,7 +23,7 @@ namespace Belrilor.Vci3
         public static IVciDriverManager GetDriverManager()
         {
             // make sure everything's in place...
-            if (m_fInitialized == false)
+            if (g_fInitialized == false)
             {
                 // Initialize runs lazily before the first manager is created.
                 g_pServer.Initialize();
@@ -40,7 +40,7 @@ namespace Belrilor.Vci3
         public static IVciDeviceManager GetDeviceManager()
         {
             // make sure everything's in place...
-            if (m_fInitialized == false)
+            if (g_fInitialized == false)
             {
                 g_pServer.Initialize();
             }
@@ -55,7 +55,7 @@ namespace Belrilor.Vci3
         private void Initialize()
         {
             System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(VciServerNative.Initialize());
-            m_fInitialized = true;
+            g_fInitialized = true;
         }
 
     }

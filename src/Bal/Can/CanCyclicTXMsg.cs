@@ -233,7 +233,7 @@ namespace Belrilor.Vci3.Bal.Can
         }
 
         /// <summary>
-        /// Removes this cyclic message from the associated cyclic meassage scheduler. The represented controller is becoming inoperable.
+        /// Removes this cyclic message from the associated cyclic message scheduler. The represented controller is becoming inoperable.
         /// </summary>
         public void Reset()
         {
